@@ -238,10 +238,10 @@ namespace DatabaseAssessmentTool
         // write to file
         protected bool WriteToFile()
         {
-            // The log file sits next to the parent assembly. Location is cut at its last
-            // backslash; for example, C:\app\tool.exe gives C:\app\UnhandledExceptionLog.txt. This
-            // line runs outside the try, so _parentAssembly must already be set.
-            string logFile = Path.Combine(Path.GetFullPath(_parentAssembly.Location.Substring(0, _parentAssembly.Location.LastIndexOf(@"\"))), _defaultLogName);
+            // The log file sits in the parent assembly's folder; for example, C:\app\tool.exe gives
+            // C:\app\UnhandledExceptionLog.txt. This line runs outside the try, so _parentAssembly
+            // must already be set.
+            string logFile = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(_parentAssembly.Location)), _defaultLogName);
             StreamWriter swr = null;
             try
             {

@@ -248,6 +248,15 @@ namespace DatabaseAssessmentTool.DBDom
 			return ret;
 		}
 		/// <summary>
+		/// The same kind and scale with a new size, e.g. nvarchar(10) becomes nvarchar(14).
+		/// </summary>
+		public DBColumnType SetSize(int size)
+		{
+			DBColumnType ret = (DBColumnType)MemberwiseClone();
+			ret._size = size;
+			return ret;
+		}
+		/// <summary>
 		/// Keeps size and scale, e.g. char(10) becomes nchar(10). Every other kind, including
 		/// numeric and already-Unicode kinds, becomes nvarchar.
 		/// </summary>

@@ -130,7 +130,7 @@ namespace DatabaseAssessmentTool.Fixes
             EnumTypeIssue issue = (EnumTypeIssue)this.IssueSource;
 
             foreach(EnumTypesTest.EnumerationSuggestion suggestion in issue.Suggestions)
-                if (suggestion.DBType == (DBColumnType)list.List.SelectedItem)
+                if (suggestion.Name == (string)list.List.SelectedItem)
                 {
                     _dataType = suggestion.DBType;
                     MakeSuggestedList(suggestion);                    

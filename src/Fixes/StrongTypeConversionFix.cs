@@ -24,9 +24,9 @@ namespace DatabaseAssessmentTool.Fixes
 
         CreateName _nameColumnStep;
 
-        Database _databaseAccess;
+        Library.Net.Data.Database _databaseAccess;
 
-        public Database DatabaseAccess
+        public Library.Net.Data.Database DatabaseAccess
         {
             get { return _databaseAccess; }
             set { _databaseAccess = value; }
