@@ -163,8 +163,12 @@ namespace DatabaseAssessmentTool.Reports
 					sw.Write(xd.OuterXml);
 					sw.Close();
 					// Opens the file with its default handler; the file is already flushed and
-					// closed by the line above.
-					Process.Start(path);
+					// closed by the line above. Mono on Linux has no such handler of its own and
+					// hands the file to xdg-open.
+					if (Environment.OSVersion.Platform == PlatformID.Unix)
+						Process.Start("xdg-open", "\"" + path + "\"");
+					else
+						Process.Start(path);
 				}
 			}
 		}

@@ -85,10 +85,6 @@ namespace DatabaseAssessmentTool.Tests
                                         suggestions.RemoveAt(s);
                                 }
                             }
-							// Once no suggestion is left, more samples cannot change the result,
-							// so the loop stops.
-							if (suggestions.Count == 0)
-								break;
                         }
 
 						//let the user know there's not enough data amongst the values.
