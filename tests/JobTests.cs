@@ -10,7 +10,6 @@ using DatabaseAssessmentTool.Fixes;
 using DatabaseAssessmentTool.Issues;
 using DatabaseAssessmentTool.Reports;
 using Stubs.DatService;
-using Stubs.SqlServer;
 using Xunit;
 
 namespace DatabaseAssessmentTool.UnitTests
@@ -37,9 +36,7 @@ namespace DatabaseAssessmentTool.UnitTests
         [Fact]
         public void ScanReadsTablesColumnsKeysIndexesSamplesAndProcedures()
         {
-            int port;
-            SqlServerStub server = Support.StartServer(out port);
-            try
+            Support.WithServer(port =>
             {
                 DBDatabaseInstance db = Support.Scan(Support.Instance(port)).DatabaseInstance;
 
@@ -55,19 +52,13 @@ namespace DatabaseAssessmentTool.UnitTests
                 Assert.Empty(orders.Columns["OrderID"].SampleValues);
                 Assert.Equal(new[] { "CloseOpenOrders", "GetCustomerByCode" }, db.StoredProcedures.Keys.OrderBy(k => k));
                 Assert.Single(db.StoredProcedures["GetCustomerByCode"].Declarations);
-            }
-            finally
-            {
-                server.Stop();
-            }
+            });
         }
 
         [Fact]
         public void StoppedScanCompletesWithNothingLoaded()
         {
-            int port;
-            SqlServerStub server = Support.StartServer(out port);
-            try
+            Support.WithServer(port =>
             {
                 ScanController controller = new ScanController();
                 System.Threading.ManualResetEvent done = new System.Threading.ManualResetEvent(false);
@@ -80,19 +71,27 @@ namespace DatabaseAssessmentTool.UnitTests
                 Assert.True(done.WaitOne(60000));
                 Assert.Empty(controller.DatabaseInstance.Tables);
                 Assert.Contains("Scan cancelled", statuses);
-            }
-            finally
+            });
+        }
+
+        [Fact]
+        public void FailedLoginEndsTheScanWithTheErrorInTheStatus()
+        {
+            Support.WithServer(port =>
             {
-                server.Stop();
-            }
+                List<string> statuses = new List<string>();
+                ScanController controller = Support.Scan(Support.Instance(port, password: "wrong"), statuses);
+                controller.RunTests();
+
+                Assert.StartsWith("Scan failed: Login failed for user 'assessor'", statuses.Last());
+                Assert.Empty(controller.DatabaseInstance.Tables);
+            });
         }
 
         [Fact]
         public void AssessmentReportsTheIssuesOfEveryCheck()
         {
-            int port;
-            SqlServerStub server = Support.StartServer(out port);
-            try
+            Support.WithServer(port =>
             {
                 ScanController controller = Support.Scan(Support.Instance(port));
                 DBDatabaseInstance db = controller.DatabaseInstance;
@@ -112,19 +111,13 @@ namespace DatabaseAssessmentTool.UnitTests
                 Assert.Contains(db.StoredProcedures["GetCustomerByCode"].Issues, i => i is ParameterTypeIssue);
                 Assert.Contains(db.StoredProcedures["CloseOpenOrders"].Issues, i => i is SprocParseIssue);
                 Assert.All(found, i => Assert.Same(db, i.Database));
-            }
-            finally
-            {
-                server.Stop();
-            }
+            });
         }
 
         [Fact]
         public void ResolveWritesTheFixIntoTheDatabaseScript()
         {
-            int port;
-            SqlServerStub server = Support.StartServer(out port);
-            try
+            Support.WithServer(port =>
             {
                 ScanController controller = Support.Scan(Support.Instance(port));
                 ForeignKeyIssue issue = MissingIndex(Assess(controller), "[dbo].[OrderLines].[ProductID]");
@@ -132,19 +125,13 @@ namespace DatabaseAssessmentTool.UnitTests
                 Assert.True(issue.Resolve());
                 Assert.True(issue.Fix.Resolved);
                 Assert.Contains("CREATE NONCLUSTERED INDEX [IDX_OrderLines_ProductID] ON [dbo].[OrderLines] ( [ProductID] ASC )", controller.DatabaseInstance.Writer.ToString());
-            }
-            finally
-            {
-                server.Stop();
-            }
+            });
         }
 
         [Fact]
         public void ResolveImmediatelyChangesTheDatabase()
         {
-            int port;
-            SqlServerStub server = Support.StartServer(out port);
-            try
+            Support.WithServer(port =>
             {
                 DBDatabaseInstance settings = Support.Instance(port);
                 ForeignKeyIssue issue = MissingIndex(Assess(Support.Scan(settings)), "[dbo].[OrderLines].[ProductID]");
@@ -155,22 +142,16 @@ namespace DatabaseAssessmentTool.UnitTests
                 List<IssueBase> found = Assess(rescan);
                 Assert.True(rescan.DatabaseInstance.Tables["OrderLines"].Indexes.ContainsKey("IDX_OrderLines_ProductID"));
                 Assert.DoesNotContain(found, i => i is ForeignKeyIssue && i.Fix is AddIndexFix && ((ForeignKeyIssue)i).Reference.Name == "ProductID");
-            }
-            finally
-            {
-                server.Stop();
-            }
+            });
         }
 
         [Fact]
         public void ReportListsEveryIssueWithItsSeverity()
         {
-            int port;
-            SqlServerStub server = Support.StartServer(out port);
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(folder);
             string current = Environment.CurrentDirectory;
-            try
+            Support.WithServer(port =>
             {
                 ScanController controller = Support.Scan(Support.Instance(port));
                 DBDatabaseInstance db = controller.DatabaseInstance;
@@ -178,20 +159,21 @@ namespace DatabaseAssessmentTool.UnitTests
                 int total = db.Tables.Values.Sum(t => t.Issues.Count + t.Columns.Values.Sum(c => c.Issues.Count))
                     + db.StoredProcedures.Values.Sum(p => p.Issues.Count);
                 Environment.CurrentDirectory = folder;
-
-                new HtmlReport().Generate(db);
+                try
+                {
+                    new HtmlReport().Generate(db);
+                }
+                finally
+                {
+                    Environment.CurrentDirectory = current;
+                }
 
                 string html = File.ReadAllText(Path.Combine(folder, "report.htm"));
                 Assert.Contains(String.Format("List of {0} issues:", total), html);
                 Assert.Equal(total + 1, html.Split(new[] { "<tr" }, StringSplitOptions.None).Length - 1);
                 Assert.Contains("<td class=\"sevCritical\" align=\"center\">Critical</td>", html);
                 Assert.Contains("[dbo].[GetCustomerByCode]", html);
-            }
-            finally
-            {
-                Environment.CurrentDirectory = current;
-                server.Stop();
-            }
+            });
         }
 
         [Fact]
@@ -255,9 +237,7 @@ namespace DatabaseAssessmentTool.UnitTests
         [Fact]
         public void MainFormShowsTheScanAndHidesNodesOfAnUncheckedSeverity()
         {
-            int port;
-            SqlServerStub server = Support.StartServer(out port);
-            try
+            Support.WithServer(port =>
             {
                 Support.OnUiThread(() =>
                 {
@@ -288,11 +268,7 @@ namespace DatabaseAssessmentTool.UnitTests
                     Assert.Contains(customers.Nodes.Cast<TreeNode>(), n => n.Text == "Active");
                     form.Close();
                 });
-            }
-            finally
-            {
-                server.Stop();
-            }
+            });
         }
     }
 }

@@ -27,14 +27,21 @@ namespace DatabaseAssessmentTool.UnitTests
         }
 
         /// <summary>
-        /// A SQL Server stand-in on a free loopback port holding the example database.
+        /// Runs the test against a SQL Server stand-in on a free loopback port holding the example
+        /// database.
         /// </summary>
-        public static SqlServerStub StartServer(out int port)
+        public static void WithServer(Action<int> test)
         {
             string script = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "example.sql"));
             SqlServerStub server = new SqlServerStub(DatabaseName, User, Password, script);
-            port = server.Start(0);
-            return server;
+            try
+            {
+                test(server.Start(0));
+            }
+            finally
+            {
+                server.Stop();
+            }
         }
 
         /// <summary>

@@ -473,9 +473,6 @@ namespace DatabaseAssessmentTool.DBDom
 
             do
             {
-                if (_tokens[_tokenIndex].Value == ",")
-                    _tokenIndex++;
-
                 StoredProcedure.VariableDeclaration thisDecl = new StoredProcedure.VariableDeclaration();
                 thisDecl.Name = _tokens[++_tokenIndex].Value;
                 _tokenIndex++;
@@ -1074,6 +1071,7 @@ namespace DatabaseAssessmentTool.DBDom
 
             // Any token not in this list is taken as the alias. For example, "FROM Orders o WHERE"
             // gives the alias "o".
+            if (_tokenIndex < _tokens.Count)
             switch (_tokens[_tokenIndex].Value.ToLower())
             {
                 case "where":
@@ -1293,7 +1291,7 @@ namespace DatabaseAssessmentTool.DBDom
                 // Only one dot is joined here, so "t.col" stays together. A third part would be
                 // left as the next token.
                 _tokenIndex++;
-                if (_tokens[_tokenIndex].Value == ".")
+                if (_tokenIndex < _tokens.Count && _tokens[_tokenIndex].Value == ".")
                 {
                     _tokenIndex++;
                     token += "." + _tokens[_tokenIndex].Value;

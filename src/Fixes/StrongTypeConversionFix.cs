@@ -92,8 +92,8 @@ namespace DatabaseAssessmentTool.Fixes
             else if (stIssue.Suggestions.Count == 1)
             {
                 _selectedType = stIssue.Suggestions[0].DBType;
-                // With one suggestion the wizard may hold just a naming step; a type is already
-                // chosen, so OK with typeSelect null still returns false below.
+                // With one suggestion the wizard may hold just a naming step; the type is already
+                // chosen.
                 CheckForAppropriateTypeName(wd, stIssue.Suggestions[0].DBType);
             }
             else
@@ -104,9 +104,10 @@ namespace DatabaseAssessmentTool.Fixes
             // No steps means the single type needs no rename and no dialog is shown.
             if (wd.Steps.Count > 0)
             {
-                if (wd.ShowDialog() == DialogResult.OK && typeSelect != null)
+                if (wd.ShowDialog() == DialogResult.OK)
                 {
-                    _selectedType = typeSelect.List.SelectedItem as DBColumnType;
+                    if (typeSelect != null)
+                        _selectedType = typeSelect.List.SelectedItem as DBColumnType;
                     return true;
                 }
             }
