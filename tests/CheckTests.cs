@@ -125,13 +125,13 @@ namespace DatabaseAssessmentTool.UnitTests
         {
             DBTable table = Table("Data");
             foreach (string column in new[] { "YesNo=Y|N", "Small=12|7|300", "Flag=0|1", "Price=1.5|2.25", "Day=2020-01-05|2021-03-04",
-                "Key=3f2504e0-4f89-11d3-9a0c-0305e82c3301|a0eebc99-9c0b-4ef8-bb6d-6bb9bd380a11", "Mixed=apple|12", "Blank=|  ", "Small_Old=12" })
+                "Key=3f2504e0-4f89-11d3-9a0c-0305e82c3301|a0eebc99-9c0b-4ef8-bb6d-6bb9bd380a11", "Mixed=apple|12", "Body=Note number 1|Note number 2", "Blank=|  ", "Small_Old=12" })
                 Column(table, column.Split('=')[0], "varchar", column.Split('=')[1].Split('|'));
             Column(table, "Number", "int", "1", "2");
 
             Run(new StrongTypingTest());
 
-            Assert.Equal("YesNo:Boolean Small:SignedInteger16 Flag:Boolean,SignedInteger8 Price:Double Day:DateTime Key:Guid Mixed: Blank: Small_Old: Number:",
+            Assert.Equal("YesNo:Boolean Small:SignedInteger16 Flag:Boolean,SignedInteger8 Price:Double Day:DateTime Key:Guid Mixed: Body: Blank: Small_Old: Number:",
                 string.Join(" ", table.Columns.Values.Select(c => c.Name + ":" + string.Join(",", c.Issues.Cast<StrongTypeIssue>()
                 .SelectMany(i => i.Suggestions).Select(t => t.DBType.TypeName)))));
             Assert.Equal("Column data appears to be of type Boolean or SignedInteger8.", table.Columns["Flag"].Issues[0].Description);

@@ -56,7 +56,8 @@ namespace DatabaseAssessmentTool.Tests
         private List<StrongTypeSuggestion> GetSuggestions(DBColumn column)
         {
             List<StrongTypeSuggestion> suggestions = new List<StrongTypeSuggestion>();
-            string[] trueValues = AppConfig.BooleanValues.Split('|');
+            // The yes/no words: the configured true values and the false words.
+            string[] booleanValues = (AppConfig.BooleanValues + "|0|n|no|f|false").Split('|');
             bool hasValue = false, isBoolean = true, isInteger = true, isDecimal = true, isDate = true, isGuid = true;
             // Widened value by value, so it ends as the narrowest integer kind holding them all.
             DBColumnType integerType = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger8);
@@ -68,7 +69,7 @@ namespace DatabaseAssessmentTool.Tests
                     continue;
                 hasValue = true;
 
-                if (isBoolean && Array.Find(trueValues, t => string.Equals(t, value, StringComparison.OrdinalIgnoreCase)) == null && Library.Net.Converter.StringToBoolean(value))
+                if (isBoolean && Array.Find(booleanValues, t => string.Equals(t, value, StringComparison.OrdinalIgnoreCase)) == null)
                     isBoolean = false;
 
                 long whole;
