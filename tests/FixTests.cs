@@ -199,6 +199,7 @@ namespace DatabaseAssessmentTool.UnitTests
 
             Assert.True(ResolveInWizard(issue, form => Support.Click(form, "_finish")));
             Assert.Contains("-- Strong Type Conversion [dbo].[Customers].[Active]=bit", _db.Writer.ToString());
+            Assert.Contains("\tEXEC sp_rename @objname='[dbo].[Customers].[Active_temp1]', @newname='IsActive', @objtype='COLUMN'", Actions());
         }
 
         [Fact]

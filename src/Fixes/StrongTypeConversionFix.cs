@@ -199,9 +199,9 @@ namespace DatabaseAssessmentTool.Fixes
             writer.CleanUp.Append(Environment.NewLine);
             writer.CleanUp.AppendFormat("\tALTER TABLE {0} DROP COLUMN [{1}]", stIssue.Reference.Table, stIssue.Reference.Name + AppConfig.FixedColumnSuffix);
             writer.CleanUp.Append(Environment.NewLine);
-            // This goes into Actions, not CleanUp: the new column takes the original name straight
-            // away.
-            writer.Actions.AppendFormat("\tEXEC sp_rename @objname='[{0}].[{1}].[{2}]', @newname='{3}', @objtype='COLUMN'", stIssue.Reference.Table.Owner, stIssue.Reference.Table.Name, tempColName, stIssue.Reference.Name);
+            // This goes into Actions, not CleanUp: the new column takes the original name, or the
+            // one chosen in the naming step, straight away.
+            writer.Actions.AppendFormat("\tEXEC sp_rename @objname='[{0}].[{1}].[{2}]', @newname='{3}', @objtype='COLUMN'", stIssue.Reference.Table.Owner, stIssue.Reference.Table.Name, tempColName, _nameColumnStep != null ? _nameColumnStep.ChosenName : stIssue.Reference.Name);
             writer.Actions.Append(Environment.NewLine);
 
             writer.Actions.Append("\tGO");
