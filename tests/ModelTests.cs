@@ -158,6 +158,9 @@ namespace DatabaseAssessmentTool.UnitTests
             Assert.Equal(T.Double, DBColumnType.GetType(T.SignedInteger64).AdjustSize("1E+20").TypeName);
             Assert.Same(text, text.AdjustSize("99999"));
             Assert.Equal(T.SignedInteger8, DBColumnType.GetType(T.UnsignedInteger8).AdjustSize("-5").TypeName);
+            // A byte widens to a signed kind that has a SQL name.
+            Assert.Equal("smallint", DBColumnType.GetType("byte", 1, 0).AdjustSize("300").ToString());
+            Assert.Equal("int", DBColumnType.GetType("byte", 1, 0).AdjustSize("70000").ToString());
         }
 
         [Fact]

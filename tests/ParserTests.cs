@@ -40,7 +40,7 @@ namespace DatabaseAssessmentTool.UnitTests
 @"CREATE PROCEDURE dbo.SaveCustomer @id int, @name varchar(50) = 'none', @count int OUTPUT
 AS
 SET NOCOUNT ON
-DECLARE @total int, @flag bit
+DECLARE @total int, @flag bit, @rate decimal(10, 2)
 SET @total = @id + 1
 IF @id > 0
 BEGIN
@@ -60,8 +60,9 @@ RAISERROR('bad id', 16, 1)");
             OptionValueStatement option = (OptionValueStatement)body[3];
             Assert.Equal("NOCOUNT ON", option.Option + " " + option.Value);
             Assert.IsType<VariableDeclaration>(body[4]);
-            Assert.Equal(new[] { "@id", "@name", "@count", "@total", "@flag" }, sproc.Declarations.Select(d => d.Name));
+            Assert.Equal(new[] { "@id", "@name", "@count", "@total", "@flag", "@rate" }, sproc.Declarations.Select(d => d.Name));
             Assert.Equal("bit", sproc.Declarations[4].Type.GetTypeString());
+            Assert.Equal(new[] { 10, 2 }, new[] { sproc.Declarations[5].Type.Size, sproc.Declarations[5].Type.Scale });
 
             AssignmentStatement assign = (AssignmentStatement)body[5];
             Assert.Equal("@total", assign.Destination);
@@ -123,7 +124,7 @@ ORDER BY o.Total DESC");
 @"CREATE PROCEDURE Archive @id int AS
 INSERT INTO Orders (CustomerID, Status) VALUES (@id, 'new')
 INSERT Customers (Name) SELECT Status FROM Orders WHERE OrderID = @id
-UPDATE Orders SET Status = 'old' FROM Customers WHERE Orders.CustomerID = Customers.CustomerID
+UPDATE Orders SET Orders.Status = 'old' FROM Customers WHERE Orders.CustomerID = Customers.CustomerID
 DELETE FROM Orders WHERE OrderID = @id");
             List<Statement> body = Body(sproc);
 
@@ -154,6 +155,23 @@ DELETE FROM Orders WHERE OrderID = @id");
             Assert.Same(_customers, all.Target.Reference);
             QueryStatement same = (QueryStatement)Body(Load("CREATE PROCEDURE p AS\nSELECT Name FROM Customers WHERE Name = Code")).Last();
             Assert.Same(_customers.Columns["Code"], ((ColumnReferenceExpression)((SearchConditionExpression)same.Where).Right).Reference);
+            Assert.IsType<DeleteStatement>(Body(Load("CREATE PROCEDURE p AS\nDELETE FROM Orders")).Last());
+
+            // A keyword right after a table name is no alias; a temporary table is not in the database.
+            List<Statement> more = Body(Load(
+@"CREATE PROCEDURE p AS
+INSERT Customers VALUES (1, 'a', 'b')
+SELECT Name, (SELECT Total FROM Orders) FROM Customers ORDER BY Name
+SELECT Status FROM Orders GROUP BY Status
+SELECT Total FROM Orders JOIN Customers ON Customers.CustomerID = Orders.CustomerID
+UPDATE #work SET Done = 1"));
+            Assert.Equal(3, ((InsertStatement)more[0]).Values.Count);
+            QueryStatement ordered = (QueryStatement)more[1], grouped = (QueryStatement)more[2], joined = (QueryStatement)more[3];
+            Assert.Null(ordered.Target.Alias);
+            Assert.Single(ordered.Orders);
+            Assert.Single(grouped.Groups);
+            Assert.Same(_customers, Assert.Single(joined.Joins).Table.Reference);
+            Assert.Null(((UpdateStatement)more[4]).Target.Reference);
         }
 
         [Fact]

@@ -320,7 +320,7 @@ namespace DatabaseAssessmentTool.DBDom
 		}
 		public override bool Equals(object obj)
 		{
-			return ((DBColumnType)obj == this);
+			return (obj as DBColumnType == this);
 		}
 		public override int GetHashCode()
 		{
@@ -381,24 +381,26 @@ namespace DatabaseAssessmentTool.DBDom
 						if (value > 9223372036854775807.0 || value < -9223372036854775808.0)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.Double);
 						break;
-					// Upper bounds are tested first. Negative values fall through to the signed
-					// tests: -5 gives SignedInteger8 and -200 gives SignedInteger16.
+					// Upper bounds are tested first. A byte widens to the signed kind that holds
+					// the value, since only byte has a SQL name: 300 gives SignedInteger16. Negative
+					// values fall through to the signed tests: -5 gives SignedInteger8 and -200
+					// gives SignedInteger16.
 					case DBTypeName.UnsignedInteger8:
-						if (value > 18446744073709551615.0)
+						if (value > 9223372036854775807.0)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.Double);
-						else if (value > UInt32.MaxValue)
-							ret = DBColumnType.GetType(DBColumnType.DBTypeName.UnsignedInteger64);
-						else if (value > UInt16.MaxValue)
-							ret = DBColumnType.GetType(DBColumnType.DBTypeName.UnsignedInteger32);
+						else if (value > Int32.MaxValue)
+							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger64);
+						else if (value > Int16.MaxValue)
+							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger32);
 						else if (value > Byte.MaxValue)
-							ret = DBColumnType.GetType(DBColumnType.DBTypeName.UnsignedInteger16);
+							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger16);
 						else if (value > Int32.MaxValue || value < Int32.MinValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger64);
 						else if (value > Int16.MaxValue || value < Int16.MinValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger32);
 						else if (value > SByte.MaxValue || value < SByte.MinValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger16);
-						else if (value < 0 && value > SByte.MinValue)
+						else if (value < 0 && value >= SByte.MinValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger8);
 						break;
 					case DBTypeName.UnsignedInteger16:
@@ -414,7 +416,7 @@ namespace DatabaseAssessmentTool.DBDom
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger32);
 						else if (value > SByte.MaxValue || value < SByte.MinValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger16);
-						else if (value < 0 && value > SByte.MinValue)
+						else if (value < 0 && value >= SByte.MinValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger8);
 						break;
 					// A value from 65536 up to UInt32.MaxValue yields a fresh UnsignedInteger32.
@@ -432,7 +434,7 @@ namespace DatabaseAssessmentTool.DBDom
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger32);
 						else if (value > SByte.MaxValue || value < SByte.MinValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger16);
-						else if (value < 0 && value > SByte.MinValue)
+						else if (value < 0 && value >= SByte.MinValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger8);
 						break;
 				}

@@ -88,11 +88,10 @@ namespace DatabaseAssessmentTool.DBDom
             try
             {
                 int lineNumber = 0;
-                // Splitting on only the first character of Environment.NewLine leaves any second
-                // newline character on each piece, and the Trim below removes it. Line numbers
-                // count every physical line, blank ones included, starting at 1, so parse errors
-                // report the same line a reader sees in the source.
-                foreach (string l in _original.Split(Environment.NewLine[0]))
+                // Splitting on LF leaves the CR of a CR LF ending on each piece, and the Trim
+                // below removes it. Line numbers count every physical line, blank ones included,
+                // starting at 1, so parse errors report the same line a reader sees in the source.
+                foreach (string l in _original.Split('\n'))
                 {
                     string thisLine = l.Trim();
                     lineNumber++;
@@ -313,7 +312,7 @@ namespace DatabaseAssessmentTool.DBDom
                 if (_tokens[_tokenIndex].Value == "," && _tokens[_tokenIndex + 1].Value != "," && _tokens[_tokenIndex + 1].Value != ")")
                 {
                     _tokenIndex++;
-                    size = Int32.Parse(_tokens[_tokenIndex].Value);
+                    size = Int32.Parse(_tokens[_tokenIndex++].Value);
                 }
                 if (_tokens[_tokenIndex].Value == ")")
                     _tokenIndex++;
@@ -505,7 +504,7 @@ namespace DatabaseAssessmentTool.DBDom
             if (result.Target != null)
                 _localTables.Push(result.Target);
 
-            if (_tokens[_tokenIndex].Value.ToLower() == "where")
+            if (_tokenIndex < _tokens.Count && _tokens[_tokenIndex].Value.ToLower() == "where")
             {
                 _tokenIndex++;
                 do
@@ -542,7 +541,7 @@ namespace DatabaseAssessmentTool.DBDom
             {
                 _localTables.Push(result.Target);
                 // This records the procedure on the table's References list, once per table.
-                if (! result.Target.Reference.References.Contains(this))
+                if (result.Target.Reference != null && ! result.Target.Reference.References.Contains(this))
                     result.Target.Reference.References.Add(this);
             }
 
@@ -566,23 +565,23 @@ namespace DatabaseAssessmentTool.DBDom
                     break;
                 result.Assignments.Add(assign);
                 result.AddChild(assign);
-                if (_tokens[_tokenIndex].Value == ",")
+                if (_tokenIndex < _tokens.Count && _tokens[_tokenIndex].Value == ",")
                     _tokenIndex++;
             }
 
-            if (_tokens[_tokenIndex].Value.ToLower() == "from")
+            if (_tokenIndex < _tokens.Count && _tokens[_tokenIndex].Value.ToLower() == "from")
             {
                 _tokenIndex++;
                 result.Source = ParseTableReference();
                 if (result.Source != null)
                 {
                     result.AddChild(result.Source);
-                    if (! result.Source.Reference.References.Contains(this))
+                    if (result.Source.Reference != null && ! result.Source.Reference.References.Contains(this))
                         result.Source.Reference.References.Add(this);
                 }
             }
 
-            if (_tokens[_tokenIndex].Value.ToLower() == "where")
+            if (_tokenIndex < _tokens.Count && _tokens[_tokenIndex].Value.ToLower() == "where")
             {
                 _tokenIndex++;
                 do
@@ -624,7 +623,7 @@ namespace DatabaseAssessmentTool.DBDom
                 columnName = _tokens[_tokenIndex].Value;
                 // A qualified column must use the target's alias or table name, compared without
                 // regard to case. Otherwise parsing fails with "Table names do not match".
-                if (table != null && tableName.ToLower() != table.Alias.ToLower() && tableName.ToLower() != table.Reference.Name.ToLower())
+                if (table != null && String.Compare(tableName, table.Alias, true) != 0 && tableName.ToLower() != table.Reference.Name.ToLower())
                     throw new StoredProcedure.ParseException("Table names do not match", _tokens[_tokenIndex].Line);
             }
             _tokenIndex++;
@@ -843,6 +842,7 @@ namespace DatabaseAssessmentTool.DBDom
                     case "right":
                     case "inner":
                     case "outer":
+                    case "join":
                         var join = ParseJoinClause();
                         result.Joins.Add(join);
                         result.AddChild(join);
@@ -983,7 +983,8 @@ namespace DatabaseAssessmentTool.DBDom
                     {
                         CheckColumnReference(join.On);
                     }
-                    CheckColumnReference(subq.QueryStatement.Where);
+                    if (subq.QueryStatement.Where != null)
+                        CheckColumnReference(subq.QueryStatement.Where);
                     break;
                 default:
                     break;
@@ -1079,6 +1080,13 @@ namespace DatabaseAssessmentTool.DBDom
                 case "right":
                 case "inner":
                 case "outer":
+                case "join":
+                case "order":
+                case "group":
+                case "values":
+                case "default":
+                case "select":
+                case ";":
                 case "end":
                 case "set":
                 case "on":
