@@ -117,6 +117,12 @@ namespace DatabaseAssessmentTool.UnitTests
 
             string actions = _db.Writer.Actions.ToString();
             Assert.StartsWith("-- Primary Key Identity Fix ([dbo].[Products])", actions);
+            Assert.Equal(new[] {
+                "\tALTER TABLE [dbo].[Products] ADD [TMP_ProductID] int NOT NULL IDENTITY(1000,1)",
+                "\tALTER TABLE [dbo].[Products] ALTER COLUMN [TMP_ProductID] int NOT NULL",
+                "\tEXEC sp_rename @objname='[dbo].[Products].[ProductID]', @newname='ProductID_Old', @objtype='COLUMN'",
+                "\tEXEC sp_rename @objname='[dbo].[Products].[TMP_ProductID]', @newname='ProductID', @objtype='COLUMN'" },
+                Actions().Where(l => l.Contains(" ADD [") || l.Contains("ALTER COLUMN") || l.Contains("sp_rename")));
             Assert.EndsWith("\tALTER TABLE [dbo].[Products] ADD CONSTRAINT [PK_Products] PRIMARY KEY CLUSTERED( [ProductID] )" + NL + "GO", actions);
             Assert.Equal(actions + NL + "-- Primary Key Identity Fix ([dbo].[Products])" + NL + "\tALTER TABLE [dbo].[Products] DROP COLUMN [ProductID_Old]" + NL + "\tGO",
                 _db.Writer.ToString());
@@ -169,7 +175,7 @@ namespace DatabaseAssessmentTool.UnitTests
 
             Assert.Equal(new[] {
                 "\tALTER TABLE [dbo].[Products] ADD [Price_temp2] smallint NULL",
-                "\tUPDATE [dbo].[Products] SET [Price_temp2]=CONVERT( smallint, COALESCE([Price],'') )",
+                "\tUPDATE [dbo].[Products] SET [Price_temp2]=CONVERT( smallint, [Price] )",
                 "\tEXEC sp_rename @objname='[dbo].[Products].[Price]', @newname='Price_Old', @objtype='COLUMN'",
                 "\tEXEC sp_rename @objname='[dbo].[Products].[Price_temp2]', @newname='Price', @objtype='COLUMN'" },
                 Actions().Where(l => !l.EndsWith("GO") && !l.StartsWith("--")));
@@ -278,6 +284,17 @@ namespace DatabaseAssessmentTool.UnitTests
             Assert.Equal(((EnumTypeIssue)issue).Suggestions[0].LookupValues.Split('|'),
                 lines.Where(l => l.StartsWith("\tINSERT INTO [dbo].[State] ([Code]) VALUES ('")).Select(l => l.Split('\'')[1]));
             Assert.Single(lines, l => l.StartsWith("\tUPDATE"));
+
+            // A value of a list whose items carry a part in parentheses, edited in the wizard.
+            IssueBase heading = Found(new EnumTypesTest(), Column(Table("Roads"), "Heading", "varchar", "North"));
+            Assert.True(ResolveInWizard(heading, form =>
+            {
+                Support.Click(form, "_next");
+                DataGridView grid = Support.Find<DataGridView>(form, "_grid");
+                grid.Rows[0].Cells[grid.Columns["_currentColumn"].Index].Value = "Up";
+                Support.Click(form, "_finish");
+            }));
+            Assert.Contains("\tUPDATE [dbo].[Roads] SET HeadingID = (SELECT HeadingID FROM [dbo].[Heading] WHERE [Code]='Up') WHERE Heading='North'", Actions());
         }
 
         [Fact]

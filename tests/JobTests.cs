@@ -134,7 +134,12 @@ namespace DatabaseAssessmentTool.UnitTests
             Support.WithServer(port =>
             {
                 DBDatabaseInstance settings = Support.Instance(port);
-                ForeignKeyIssue issue = MissingIndex(Assess(Support.Scan(settings)), "[dbo].[OrderLines].[ProductID]");
+                List<IssueBase> issues = Assess(Support.Scan(settings));
+                ForeignKeyIssue issue = MissingIndex(issues, "[dbo].[OrderLines].[ProductID]");
+                IssueBase rename = issues.First(i => i.Fix is RenameColumnFix);
+                // Already in the script and following another fix, it still runs on its own.
+                Assert.True(rename.Resolve() && issue.Resolve());
+                issue.Fix.Parent = rename.Fix;
 
                 Assert.True(issue.ResolveImmediately());
 

@@ -237,7 +237,8 @@ namespace DatabaseAssessmentTool.Fixes
                 string[] arr = issue.Suggestions[0].LookupValues.Split('|');
                 foreach (string item in arr)
                 {
-                    CheckOldEnumerationItem(writer, item.Trim(), issue.Reference.Table, cleanKeyName, issue.Reference.Table.Owner, _tableName, cleanKeyName, cleanColumnName, issue.Reference);
+                    // Without the part from '(' on, as MakeSuggestedList gave it to the wizard.
+                    CheckOldEnumerationItem(writer, item.Trim().Split('(')[0], issue.Reference.Table, cleanKeyName, issue.Reference.Table.Owner, _tableName, cleanKeyName, cleanColumnName, issue.Reference);
                 }
             }
             //rename old column

@@ -85,16 +85,17 @@ namespace DatabaseAssessmentTool.Fixes
         }
 
         /// <summary>
-        /// Forces the decision, renders into a private writer, then runs each script line as its
-        /// own statement.
+        /// Forces the decision, renders into a private writer, even when already scripted or given
+        /// a parent, then runs each script line as its own statement.
         /// </summary>
         public virtual bool Implement()
         {
             bool decidedState = _decided;
             _decided = true;
+            _scripted = false;
             _writer = new SqlScriptWriter(_database);
             var data = GetDataAccess();
-            bool scripted = RenderScript();
+            bool scripted = Generate();
 
             if (scripted)
             {

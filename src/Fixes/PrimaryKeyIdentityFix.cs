@@ -57,9 +57,9 @@ namespace DatabaseAssessmentTool.Fixes
             writer.Actions.Append(Environment.NewLine);
             writer.Actions.Append("\t-- ( Identity seed may have to be adjusted to prevent collisions with existing key values )");
             writer.Actions.Append(Environment.NewLine);
-            // The new column starts nullable so it can be added to a table that already holds
-            // rows; NOT NULL is only applied after the UPDATE fills it.
-            writer.Actions.AppendFormat("\tALTER TABLE {0} ADD COLUMN [{1}] {2} NULL IDENTITY({3},{4})",
+            // An identity column fills itself for the rows already in the table, so it can be
+            // NOT NULL straight away.
+            writer.Actions.AppendFormat("\tALTER TABLE {0} ADD [{1}] {2} NOT NULL IDENTITY({3},{4})",
                                         issue.Table, tempColumnName, issue.Table.PrimaryKey.Column.DataType.DatabaseTypeName,_seed,_increment);
             writer.Actions.Append(Environment.NewLine);
             writer.Actions.Append("\tGO");
@@ -70,7 +70,7 @@ namespace DatabaseAssessmentTool.Fixes
             // references to them, are kept.
             writer.Actions.AppendFormat("\tUPDATE {0} SET [{1}]=[{2}]", issue.Table, tempColumnName, issue.Table.PrimaryKey.Column.Name);
             writer.Actions.Append(Environment.NewLine);
-            writer.Actions.AppendFormat("\tALTER TABLE {0} ALTER COLUMN [{1}] NOT NULL", issue.Table, tempColumnName);
+            writer.Actions.AppendFormat("\tALTER TABLE {0} ALTER COLUMN [{1}] {2} NOT NULL", issue.Table, tempColumnName, issue.Table.PrimaryKey.Column.DataType.DatabaseTypeName);
             writer.Actions.Append(Environment.NewLine);
             // The old primary key constraint has to be dropped before the columns are renamed and
             // the same constraint name is reused below.
@@ -79,12 +79,12 @@ namespace DatabaseAssessmentTool.Fixes
             // The old key column is renamed rather than dropped so its data survives until the
             // clean-up script runs.
             writer.Actions.AppendFormat("\tEXEC sp_rename @objname='{0}', @newname='{1}', @objtype='COLUMN'",
-                                        issue.Table.PrimaryKey.Column.Name,
+                                        issue.Table.PrimaryKey.Column,
                                         issue.Table.PrimaryKey.Column.Name + AppConfig.FixedColumnSuffix);
             writer.Actions.Append(Environment.NewLine);
             // Renaming the temporary column to the original key name keeps existing queries
             // pointing at the same column name.
-            writer.Actions.AppendFormat("\tEXEC sp_rename @objname='{0}', @newname='{1}', @objtype='COLUMN'", tempColumnName, issue.Table.PrimaryKey.Column.Name);
+            writer.Actions.AppendFormat("\tEXEC sp_rename @objname='{0}.[{1}]', @newname='{2}', @objtype='COLUMN'", issue.Table, tempColumnName, issue.Table.PrimaryKey.Column.Name);
             writer.Actions.Append(Environment.NewLine);
             writer.Actions.AppendFormat("\tALTER TABLE {0} ADD CONSTRAINT [{1}] PRIMARY KEY CLUSTERED( [{2}] )", issue.Table,issue.Table.PrimaryKey.Name, issue.Table.PrimaryKey.Column.Name);
             writer.Actions.Append(Environment.NewLine);

@@ -43,8 +43,8 @@ namespace DatabaseAssessmentTool.Fixes
         /// </summary>
         string GetConversionSQL(DBColumnType type)
         {
-            // Null values are turned into an empty string before CONVERT.
-            string colSQL = "\tUPDATE {0} SET [{1}]=CONVERT( {2}, COALESCE([{3}],'') )";
+            // Null values stay null in the new column.
+            string colSQL = "\tUPDATE {0} SET [{1}]=CONVERT( {2}, [{3}] )";
 
             switch (type.TypeName)
             {
@@ -139,9 +139,9 @@ namespace DatabaseAssessmentTool.Fixes
 
             if (!string.IsNullOrEmpty(recommendedName))
             {
-                // Adds the naming step at most once while the wizard has two steps or fewer; later
-                // calls only update the suggested name on the existing step.
-                if (dlg.Steps.Count <= 2)
+                // Adds the naming step at most once, while the wizard has fewer than two steps;
+                // later calls only update the suggested name on the existing step.
+                if (dlg.Steps.Count < 2)
                 {
                     _nameColumnStep = new CreateName();
                     _nameColumnStep.Text = "Determine an appropriate name for the column";
