@@ -132,9 +132,9 @@ namespace DatabaseAssessmentTool
                     FixIssue(item);
                 }
             }
-            else if (e.ColumnIndex == _ignoreColumn.Index)
+            else if (e.ColumnIndex == _ignoreColumn.Index && e.RowIndex > -1)
             {
-                IssueBase todo = ((List<IssueBase>)_issuesGrid.DataSource)[e.RowIndex];
+                IssueBase todo = (IssueBase)((DataRowView)_issuesGrid.Rows[e.RowIndex].DataBoundItem)["Issue"];
 
             }
         }

@@ -190,6 +190,7 @@ namespace DatabaseAssessmentTool
                 // because the Graphics cannot be used while its HDC is held out.
                 g.ReleaseHdc(hDest);
                 ReleaseDC(0, hdcSrc);
+                g.Dispose();
 
                 string extension = "." + imgFormat.ToString().ToLower();
 
@@ -208,6 +209,7 @@ namespace DatabaseAssessmentTool
                 } while (File.Exists(newFileName));
 
                 bitmap.Save(newFileName, imgFormat);
+                bitmap.Dispose();
             }
             catch (Exception)
             {
@@ -222,10 +224,10 @@ namespace DatabaseAssessmentTool
         /// </summary>
         protected bool Write(string source)
         {
-            bool written = false;
-
             // see if we can write to file
-            if (!WriteToFile())
+            bool written = WriteToFile();
+
+            if (!written)
             {
                 // couldn't write to file, write to event log
                 written = WriteToEventLog(source);
@@ -340,7 +342,8 @@ namespace DatabaseAssessmentTool
             {
                 string reportFile = string.Empty;
                 byte[] reportFileBytes = null;
-                if ((attachmentFiles != null) && (attachmentFiles.Length > 0))
+                // A screenshot that could not be taken has an empty path and is left out.
+                if ((attachmentFiles != null) && (attachmentFiles.Length > 0) && !string.IsNullOrEmpty(attachmentFiles[attachmentFiles.Length - 1]))
                 {
                     // The last attachment is taken to be the screenshot, matching the order set in
                     // ExceptionToUI.
@@ -353,6 +356,7 @@ namespace DatabaseAssessmentTool
                     MemoryStream ms = new MemoryStream();
                     bf.Serialize(ms, screenshotFile);
                     reportFileBytes = ms.ToArray();
+                    screenshotFile.Dispose();
                 }
 
                 // Open a server proxy

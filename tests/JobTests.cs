@@ -222,6 +222,8 @@ namespace DatabaseAssessmentTool.UnitTests
                     Support.WhenShown<Error>(form =>
                     {
                         Assert.Contains("fix failed here", form.ErrorDetails);
+                        // No screenshot can be taken here, and the report is sent without one.
+                        form.IncludeScreenshot = true;
                         Support.Click(form, "_send");
                     });
                     ExceptionHandler.HandleException(message, new DataException("fix failed here"), true);
@@ -266,6 +268,13 @@ namespace DatabaseAssessmentTool.UnitTests
                     TreeNode customers = database.Nodes.Cast<TreeNode>().Single(n => n.Text == "Customers");
                     Assert.Equal(7, customers.Nodes.Count);
                     Assert.Equal(1, customers.Nodes.Cast<TreeNode>().Single(n => n.Text == "CustomerID").ImageIndex);
+
+                    // A click on the grid's ignore column, as the grid raises it.
+                    Support.Find<TreeView>(form, "_resultsTree").SelectedNode = customers.Nodes.Cast<TreeNode>().Single(n => n.Text == "Active");
+                    DataGridView grid = Support.Find<DataGridView>(form, "_issuesGrid");
+                    Assert.NotEmpty(grid.Rows);
+                    typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns["_ignoreColumn"].Index, 0) });
 
                     filter.Items["_showIssuesNone"].PerformClick();
 

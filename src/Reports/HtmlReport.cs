@@ -27,9 +27,9 @@ namespace DatabaseAssessmentTool.Reports
 			{
 				foreach (IssueBase issue in table.Issues)
 				{
-					// The tick count is added so two identical issues at the same location get
-					// distinct keys and both appear.
-					sKey = String.Format("{0}:{1}:{2}:{3}", issue.Severity.ToString(), table.ToString(), issue.Description, DateTime.Now.Ticks);
+					// The count of issues so far is added so two identical issues at the same
+					// location get distinct keys and both appear.
+					sKey = String.Format("{0}:{1}:{2}:{3}", issue.Severity.ToString(), table.ToString(), issue.Description, issues.Count);
 					if (!issues.ContainsKey(sKey))
 						issues.Add(sKey, issue);
 				}
@@ -37,7 +37,7 @@ namespace DatabaseAssessmentTool.Reports
 				foreach (DBColumn column in table.Columns.Values)
 					foreach (IssueBase issue in column.Issues)
 					{
-						sKey = String.Format("{0}:{1}:{2}:{3}", issue.Severity.ToString(), column.ToString(), issue.Description, DateTime.Now.Ticks);
+						sKey = String.Format("{0}:{1}:{2}:{3}", issue.Severity.ToString(), column.ToString(), issue.Description, issues.Count);
 						if (!issues.ContainsKey(sKey))
 							issues.Add(sKey, issue);
 					}
@@ -48,7 +48,7 @@ namespace DatabaseAssessmentTool.Reports
 				{
 					// Brackets are stripped and added back, so the location reads as
 					// [owner].[name] whether or not the names were already bracketed.
-					sKey = String.Format("{0}:[{1}].[{2}]:{3}:{4}", issue.Severity.ToString(), sproc.Owner.Replace("[", "").Replace("]", ""), sproc.Name.Replace("[", "").Replace("]", ""), issue.Description, DateTime.Now.Ticks);
+					sKey = String.Format("{0}:[{1}].[{2}]:{3}:{4}", issue.Severity.ToString(), sproc.Owner.Replace("[", "").Replace("]", ""), sproc.Name.Replace("[", "").Replace("]", ""), issue.Description, issues.Count);
 					if (!issues.ContainsKey(sKey))
 						issues.Add(sKey, issue);
 				}
