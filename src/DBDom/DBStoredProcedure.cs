@@ -293,26 +293,26 @@ namespace DatabaseAssessmentTool.DBDom
 
         private DBColumnType ParseColumnType()
         {
-            int length = 0, size = 0;
+            int size = 0, scale = 0;
             string typeName = _tokens[_tokenIndex++].Value;
             if (_tokens[_tokenIndex].Value == "(")
             {
                 _tokenIndex++;
                 if (_tokens[_tokenIndex].Value.ToLower() == "max")
                 {
-                    // MAX is stored as a length of -1. For example, varchar(max) gives -1 and
+                    // MAX is stored as a size of -1. For example, varchar(max) gives -1 and
                     // nvarchar(50) gives 50.
-                    length = -1;
+                    size = -1;
                     _tokenIndex++;
                 }
                 else
-                    length = Int32.Parse(_tokens[_tokenIndex++].Value);
+                    size = Int32.Parse(_tokens[_tokenIndex++].Value);
                 // A second number is read only when a real value follows the comma, not another
                 // comma or ')'.
                 if (_tokens[_tokenIndex].Value == "," && _tokens[_tokenIndex + 1].Value != "," && _tokens[_tokenIndex + 1].Value != ")")
                 {
                     _tokenIndex++;
-                    size = Int32.Parse(_tokens[_tokenIndex++].Value);
+                    scale = Int32.Parse(_tokens[_tokenIndex++].Value);
                 }
                 if (_tokens[_tokenIndex].Value == ")")
                     _tokenIndex++;
@@ -320,7 +320,7 @@ namespace DatabaseAssessmentTool.DBDom
                     throw new StoredProcedure.ParseException("Expected ')'", _tokens[_tokenIndex].Line);
             }
 
-            return DBColumnType.GetType(typeName, length, size);
+            return DBColumnType.GetType(typeName, size, scale);
         }
 
         private void ParseStatements(StoredProcedure.Statement parent, List<StoredProcedure.Statement> list)
@@ -560,7 +560,7 @@ namespace DatabaseAssessmentTool.DBDom
                     break;
                 }
 
-                StoredProcedure.ColumnAssignmentStatement assign = ParseColumnAssignmentStatment(result.Target);
+                StoredProcedure.ColumnAssignmentStatement assign = ParseColumnAssignmentStatement(result.Target);
                 if (assign == null)
                     break;
                 result.Assignments.Add(assign);
@@ -612,7 +612,7 @@ namespace DatabaseAssessmentTool.DBDom
             return result;
         }
 
-        private StoredProcedure.ColumnAssignmentStatement ParseColumnAssignmentStatment(StoredProcedure.TableReferenceExpression table)
+        private StoredProcedure.ColumnAssignmentStatement ParseColumnAssignmentStatement(StoredProcedure.TableReferenceExpression table)
         {
             StoredProcedure.ColumnAssignmentStatement result = null;
             string columnName = _tokens[_tokenIndex].Value;
@@ -830,9 +830,9 @@ namespace DatabaseAssessmentTool.DBDom
                 }
             }
 
-            bool flag = true;
+            bool inQuery = true;
             int joinCount = 0;
-            while (flag && _tokenIndex < _tokens.Count)
+            while (inQuery && _tokenIndex < _tokens.Count)
             {
                 // Optional clauses can come in any order and may repeat. The first unrecognised
                 // token ends the query.
@@ -916,7 +916,7 @@ namespace DatabaseAssessmentTool.DBDom
                         }
                         break;
                     default:
-                        flag = false;
+                        inQuery = false;
                         break;
                 }
             }
@@ -1215,10 +1215,10 @@ namespace DatabaseAssessmentTool.DBDom
             }
             else if (token == "select" && _tokens[_tokenIndex - 1].Value == "(")
             {
-                StoredProcedure.SubqueryExpression result1 = new StoredProcedure.SubqueryExpression();
-                result1.QueryStatement = ParseQueryStatement();
-                result1.AddChild(result1.QueryStatement);
-                return result1;
+                StoredProcedure.SubqueryExpression subquery = new StoredProcedure.SubqueryExpression();
+                subquery.QueryStatement = ParseQueryStatement();
+                subquery.AddChild(subquery.QueryStatement);
+                return subquery;
             }
             else if (Char.IsDigit(token[0]) || token == "-")
             {
@@ -1537,13 +1537,13 @@ namespace DatabaseAssessmentTool.DBDom
 
             // The token is split at the first dot only. "o.Id" gives the source "o" and the column
             // "Id". It is tried as a real dbo table first, then against local tables.
-            int x = token.IndexOf('.');
+            int dot = token.IndexOf('.');
             string source = String.Empty;
             string columnName = token;
-            if (x > -1)
+            if (dot > -1)
             {
-                source = token.Substring(0, x);
-                columnName = token.Substring(x + 1);
+                source = token.Substring(0, dot);
+                columnName = token.Substring(dot + 1);
                 var table = FindTable(source);
                 result = FindColumn(table, columnName);
             }
