@@ -304,13 +304,8 @@ namespace DatabaseAssessmentTool.DBDom
 		public static bool operator ==(DBColumnType a, DBColumnType b)
 		{
             bool a_null = (object)a == null, b_null = (object)b == null;
-            bool eq = ((object)a == null || (object)b == null) ? true : false;
-            if (eq)
-            {
-                if (a_null != b_null)
-                    return false;
-                return true;
-            }
+            if (a_null || b_null)
+                return a_null == b_null;
             else
 				return a.ToString() == b.ToString();
 		}
@@ -352,9 +347,9 @@ namespace DatabaseAssessmentTool.DBDom
 					// still holds the value. For example, 40000 passes the long and int tests but
 					// fails the short test, giving SignedInteger32.
 					case DBTypeName.SignedInteger8:
-						// As a double, this literal rounds to 2^63. Values beyond the long range
+						// As a double, Int64.MaxValue rounds to 2^63. Values beyond the long range
 						// become Double.
-						if (value > 9223372036854775807.0 || value < -9223372036854775808.0)
+						if (value > Int64.MaxValue || value < Int64.MinValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.Double);
 						else if (value > Int32.MaxValue || value < Int32.MinValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger64);
@@ -364,7 +359,7 @@ namespace DatabaseAssessmentTool.DBDom
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger16);
 						break;
 					case DBTypeName.SignedInteger16:
-						if (value > 9223372036854775807.0 || value < -9223372036854775808.0)
+						if (value > Int64.MaxValue || value < Int64.MinValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.Double);
 						else if (value > Int32.MaxValue || value < Int32.MinValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger64);
@@ -372,13 +367,13 @@ namespace DatabaseAssessmentTool.DBDom
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger32);
 						break;
 					case DBTypeName.SignedInteger32:
-						if (value > 9223372036854775807.0 || value < -9223372036854775808.0)
+						if (value > Int64.MaxValue || value < Int64.MinValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.Double);
 						else if (value > Int32.MaxValue || value < Int32.MinValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger64);
 						break;
 					case DBTypeName.SignedInteger64:
-						if (value > 9223372036854775807.0 || value < -9223372036854775808.0)
+						if (value > Int64.MaxValue || value < Int64.MinValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.Double);
 						break;
 					// Upper bounds are tested first. A byte widens to the signed kind that holds
@@ -386,7 +381,7 @@ namespace DatabaseAssessmentTool.DBDom
 					// values fall through to the signed tests: -5 gives SignedInteger8 and -200
 					// gives SignedInteger16.
 					case DBTypeName.UnsignedInteger8:
-						if (value > 9223372036854775807.0)
+						if (value > Int64.MaxValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.Double);
 						else if (value > Int32.MaxValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger64);
@@ -404,7 +399,7 @@ namespace DatabaseAssessmentTool.DBDom
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.SignedInteger8);
 						break;
 					case DBTypeName.UnsignedInteger16:
-						if (value > 18446744073709551615.0)
+						if (value > UInt64.MaxValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.Double);
 						else if (value > UInt32.MaxValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.UnsignedInteger64);
@@ -422,7 +417,7 @@ namespace DatabaseAssessmentTool.DBDom
 					// A value from 65536 up to UInt32.MaxValue yields a fresh UnsignedInteger32.
 					// The kind stays the same, but size and scale reset to 0.
 					case DBTypeName.UnsignedInteger32:
-						if (value > 18446744073709551615.0)
+						if (value > UInt64.MaxValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.Double);
 						else if (value > UInt32.MaxValue)
 							ret = DBColumnType.GetType(DBColumnType.DBTypeName.UnsignedInteger64);

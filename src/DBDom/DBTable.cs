@@ -134,15 +134,8 @@ namespace DatabaseAssessmentTool.DBDom
         public static bool operator ==(DBTable a, DBTable b)
         {
             bool a_null = (object)a == null, b_null = (object)b == null;
-            // eq is true when either side is null. The branch below then separates null-null from
-            // null-table.
-            bool eq = ((object)a == null || (object)b == null) ? true : false;
-            if (eq)
-            {
-                if (a_null != b_null)
-                    return false;
-                return true;
-            }
+            if (a_null || b_null)
+                return a_null == b_null;
             else
                 return a.ToString() == b.ToString() &&
                     a.Database.Name == b.Database.Name &&
