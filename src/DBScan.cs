@@ -75,12 +75,10 @@ namespace DatabaseAssessmentTool
         #region EventHandlers for issue datagrid
 
         /// <summary>
-        /// Handling DataError stops the grid from showing its default error dialog. The exception
-        /// text is read but not shown.
+        /// Handling DataError stops the grid from showing its default error dialog.
         /// </summary>
         void _issuesGrid_DataError(object sender, DataGridViewDataErrorEventArgs e)
         {
-            String sillyCodeVariable = e.Exception.ToString();
         }
 
         void _issuesGrid_SelectionChanged(object sender, EventArgs e)
@@ -114,8 +112,6 @@ namespace DatabaseAssessmentTool
         {
             for (int i = e.RowIndex; i < e.RowIndex + e.RowCount; i++)
             {
-                IssueBase item = (IssueBase)((DataTable)_issuesGrid.DataSource).Rows[e.RowIndex]["Issue"];
-
                 DataGridViewRow toFix = _issuesGrid.Rows[i];
                 toFix.Cells[_fixColumn.Index] = new DataGridViewTextBoxCell();
             }
@@ -445,12 +441,7 @@ namespace DatabaseAssessmentTool
                 {
                     if (_databaseNode.Nodes[i].Text.CompareTo(nNode.Text) > 0)
                     {
-                        Int32 place = i;
-                        if (place < 0)
-                        {
-                            place = 0;
-                        }
-                        _databaseNode.Nodes.Insert(place, nNode);
+                        _databaseNode.Nodes.Insert(i, nNode);
                         added = true;
                         break;
                     }
@@ -495,12 +486,7 @@ namespace DatabaseAssessmentTool
                 {
                     if (_databaseNode.Nodes[i].Text.CompareTo(nNode.Text) > 0)
                     {
-                        Int32 place = i;
-                        if (place < 0)
-                        {
-                            place = 0;
-                        }
-                        _databaseNode.Nodes.Insert(place, nNode);
+                        _databaseNode.Nodes.Insert(i, nNode);
                         added = true;
                         break;
                     }
@@ -575,12 +561,7 @@ namespace DatabaseAssessmentTool
                     if (tableNode.Nodes[i].Text.CompareTo(nNode.Text) > 0)
                     {
 
-                        Int32 place = i;
-                        if (place < 0)
-                        {
-                            place = 0;
-                        }
-                        tableNode.Nodes.Insert(place, nNode);
+                        tableNode.Nodes.Insert(i, nNode);
                         added = true;
                         break;
                     }
@@ -855,7 +836,7 @@ namespace DatabaseAssessmentTool
 
                     if (e != null)
                     {
-                        foreach (IssueBase i in ((DBElement)node.Tag).Issues)
+                        foreach (IssueBase i in e.Issues)
                         {
                             if (i.Severity > severity)
                             {
