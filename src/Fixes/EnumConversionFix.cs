@@ -178,9 +178,7 @@ namespace DatabaseAssessmentTool.Fixes
             //create new table
             writer.Actions.AppendFormat("\tCREATE TABLE [{0}].[{1}] (", issue.Reference.Table.Owner, _tableName);
             writer.Actions.AppendFormat("[{0}] {1} NOT NULL IDENTITY (1, 1),", cleanKeyName, idType);
-            DBColumn col = new DBColumn();
-            col.DataType = _dataType;
-            writer.Actions.AppendFormat("[{0}] {1} NOT NULL ) ON [PRIMARY]", cleanColumnName, col.DataType.GetTypeString());
+            writer.Actions.AppendFormat("[{0}] {1} NOT NULL ) ON [PRIMARY]", cleanColumnName, _dataType.GetTypeString());
             writer.Actions.Append(Environment.NewLine);
             writer.Actions.Append("\tGO");
             writer.Actions.Append(Environment.NewLine);

@@ -108,7 +108,7 @@ namespace DatabaseAssessmentTool.Fixes
                     var cSql = sql.Trim();
                     if (!string.IsNullOrEmpty(cSql) && !cSql.StartsWith("--") && !cSql.ToUpper().Equals("GO") )
                     {
-                        data.ExecuteSql(sql.Trim());
+                        data.ExecuteSql(cSql);
                     }
                 }
                 // The shared writer and decision flag are restored only when scripting succeeded.

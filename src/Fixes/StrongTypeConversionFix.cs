@@ -216,7 +216,7 @@ namespace DatabaseAssessmentTool.Fixes
         {
             string tempName;
 
-            int nameSuffix = 000;
+            int nameSuffix = 0;
 
             bool hasName = false;
 

@@ -36,7 +36,7 @@ namespace DatabaseAssessmentTool.Tests
 
             foreach (DBColumn column in table.Columns.Values)
             {
-                if (column.ForeignKey == null || column.ForeignKey.Column == null || (object)column.ForeignKey.Column.Table == null || column.Name.EndsWith(AppConfig.FixedColumnSuffix))
+                if (column.ForeignKey == null || column.ForeignKey.Column == null || column.ForeignKey.Column.Table == null || column.Name.EndsWith(AppConfig.FixedColumnSuffix))
                     continue;
 
                 DBTable next = column.ForeignKey.Column.Table;
