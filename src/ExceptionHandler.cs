@@ -360,10 +360,10 @@ namespace DatabaseAssessmentTool
                 }
 
                 // Open a server proxy
-                using (var ph = new DatServicesSoapClient("DatServicesSoap"))
+                using (var proxy = new DatServicesSoapClient("DatServicesSoap"))
                 {
                     // Use the server proxy
-                    ph.LogError(100, -1, subjectPrefix + _exceptionMessage, _exceptionDetails, reportFile, reportFileBytes);
+                    proxy.LogError(100, -1, subjectPrefix + _exceptionMessage, _exceptionDetails, reportFile, reportFileBytes);
                 }
 
                 // Close the server proxy
@@ -636,8 +636,7 @@ namespace DatabaseAssessmentTool
             // stack trace
             try
             {
-                string strStackTrace = EnhancedStackTrace(ex);
-                sb.Append(strStackTrace);
+                sb.Append(EnhancedStackTrace(ex));
             }
             catch (Exception excptn)
             {
@@ -908,8 +907,7 @@ namespace DatabaseAssessmentTool
                 {
                     case "System.Diagnostics.DebuggableAttribute":
                         attName = "Debuggable";
-                        bool boolValue = ((System.Diagnostics.DebuggableAttribute)obj).IsJITTrackingEnabled;
-                        attValue = boolValue.ToString();
+                        attValue = ((System.Diagnostics.DebuggableAttribute)obj).IsJITTrackingEnabled.ToString();
                         break;
                     case "System.CLSCompliantAttribute":
                         attName = "CLSCompliant";
